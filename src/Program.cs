@@ -33,6 +33,8 @@ namespace BlobRepro
                     .Mappings(config => config.FluentMappings.AddFromAssembly(Assembly.GetExecutingAssembly())
                         .ExportTo("."))
                         .Database(
+                            System.Environment.GetEnvironmentVariable("BLOBREPRO_POSTGRES") is string postgres
+                            ? PostgreSQLConfiguration.PostgreSQL82.ConnectionString(postgres) as IPersistenceConfigurer :
                             MsSqlConfiguration.MsSql2008.ConnectionString(
                             "Data Source=.\\SQLEXPRESS;Initial Catalog=BlobReproDb;Integrated Security=True")).
                             BuildSessionFactory();

@@ -1,0 +1,1 @@
+CREATE TABLE "TestEntity" (Id serial PRIMARY KEY, Image bytea);
