@@ -2,7 +2,6 @@ using System;
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;
 using System.Reflection;
-using NHibernate.Cfg;
 using NHibernate;
 using FluentNHibernate.Mapping;
 using System.Drawing;
@@ -33,7 +32,7 @@ namespace BlobRepro
                     .Mappings(config => config.FluentMappings.AddFromAssembly(Assembly.GetExecutingAssembly())
                         .ExportTo("."))
                         .Database(
-                            System.Environment.GetEnvironmentVariable("BLOBREPRO_POSTGRES") is string postgres
+                            Environment.GetEnvironmentVariable("BLOBREPRO_POSTGRES") is string postgres
                             ? PostgreSQLConfiguration.PostgreSQL82.ConnectionString(postgres) as IPersistenceConfigurer :
                             MsSqlConfiguration.MsSql2008.ConnectionString(
                             "Data Source=.\\SQLEXPRESS;Initial Catalog=BlobReproDb;Integrated Security=True")).
